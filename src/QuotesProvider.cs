@@ -10,7 +10,7 @@ namespace QuotesPlugin
     {
         public void Register()
         {
-
+            this.providers.Add(new Quotes4AllProvider());
         }
 
         private IList<IQuotesProvider> providers = new List<IQuotesProvider>();
