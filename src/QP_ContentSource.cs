@@ -27,6 +27,7 @@ namespace QuotesPlugin
                 // The selected quote is appended to the existing content rather than replacing it.
                 if (ret == DialogResult.OK)
                     content += form.Content;
+                form.Dispose();
             }
 
             return ret;

@@ -134,7 +134,7 @@ namespace QuotesPlugin
                         Stream stream = request.GetResponse();
                         m_cachedImage = System.Drawing.Image.FromStream(stream);
                     }
-                    catch (IOException)
+                    catch (Exception)
                     {
                         m_cachedImage = null;
                     }
@@ -216,6 +216,7 @@ namespace QuotesPlugin
             catch (XmlException ex)
             {
                 string error = ex.Message;
+                throw;
             }
 
             return entries;
@@ -284,11 +285,14 @@ namespace QuotesPlugin
         {
             PluginHttpRequest request = new PluginHttpRequest(requestUrl);
             // The 15000 passed here is the request timeout argument, i.e. 15 seconds.
-            Stream stream = request.GetResponse(15000);
-            Quotes4AllResponse quoteResponse = new Quotes4AllResponse(stream);
-            IList<Quotes4AllEntry> entries = quoteResponse.Parse();
-            // The cache is cleared only after parsing, so an exception from the request leaves old
-            // quotes in place; a failed parse still replaces them with whatever was read.
+            IList<Quotes4AllEntry> entries;
+            using (Stream stream = request.GetResponse(15000))
+            {
+                Quotes4AllResponse quoteResponse = new Quotes4AllResponse(stream);
+                entries = quoteResponse.Parse();
+            }
+            // The cache is cleared only after parsing, so an exception from the request or a
+            // failed parse leaves old quotes in place.
             m_quotes.Clear();
             foreach (Quotes4AllEntry q in entries)
             {

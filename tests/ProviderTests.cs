@@ -36,6 +36,7 @@ namespace QuotesPlugin.Tests
             Assert.NotNull(provider.GetQuote(0).QuoteImage);
             Assert.Null(provider.GetQuote(2).QuoteImage);
             Assert.Null(provider.GetQuote(3).QuoteImage);
+            Assert.Null(new Quotes4AllEntry { ImageUrl = "http://quotes4all.net/xml/quotes..xml" }.QuoteImage);
         }
 
         [Fact]
@@ -50,7 +51,7 @@ namespace QuotesPlugin.Tests
             Assert.Equal("i", entries[0].ImageUrl);
             Assert.Equal("", entries[0].ImageWidth);
             Assert.Equal("T", entries[0].QuoteText);
-            Assert.Empty(Parse("<quotes><quote>"));
+            Assert.Throws<System.Xml.XmlException>(() => Parse("<quotes><quote>"));
         }
 
         private static IList<Quotes4AllEntry> Parse(string xml)
