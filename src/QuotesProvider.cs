@@ -277,11 +277,11 @@ namespace QuotesPlugin
                 // The timestamp is set before fetching, so if the fetch throws, no retry happens
                 // for another 15 minutes and the previous quotes remain.
                 m_cachedTime = DateTime.Now;
-                FeatchAll();
+                FetchAll();
             }
         }
 
-        private void FeatchAll()
+        private void FetchAll()
         {
             PluginHttpRequest request = new PluginHttpRequest(requestUrl);
             // The 15000 passed here is the request timeout argument, i.e. 15 seconds.
