@@ -213,9 +213,8 @@ namespace QuotesPlugin
                     this.entries.Add(qEntry);
                 }
             }
-            catch (XmlException ex)
+            catch (XmlException)
             {
-                string error = ex.Message;
                 throw;
             }
 
