@@ -8,7 +8,7 @@ namespace QuotesPlugin
     /// it as a different plugin.
     /// </summary>
     [WriterPluginAttribute("F28442AD-8AF6-46ac-834A-3A5A72E807CE",
-        "QuotesPlugin",
+        Plugin.PluginName,
         PublisherUrl = Plugin.PublisherUrl,
         ImagePath ="icon.gif",
         Description =Plugin.PluginDescription)]
